@@ -78,37 +78,27 @@ namespace Autodesk.Revit.UI
     }
   }
 
+  /// <summary>
+  /// No ribbon is drawn here, so an added item is not kept.
+  /// </summary>
   public class RibbonPanel
   {
-    private readonly List<RibbonItemData> items = new List<RibbonItemData>();
-
     internal RibbonPanel(string name) { Name = name; }
 
     public string Name { get; private set; }
 
-    public void AddItem(RibbonItemData item) { items.Add(item); }
+    public void AddItem(RibbonItemData item) { }
   }
 
   public abstract class RibbonItemData
   {
-    protected RibbonItemData(string name) { Name = name; }
-
-    public string Name { get; private set; }
     public string ToolTip { get; set; }
   }
 
   public class PushButtonData : RibbonItemData
   {
-    public PushButtonData(string name, string text, string assemblyName, string className) : base(name)
-    {
-      Text = text;
-      AssemblyName = assemblyName;
-      ClassName = className;
-    }
+    public PushButtonData(string name, string text, string assemblyName, string className) { }
 
-    public string Text { get; private set; }
-    public string AssemblyName { get; private set; }
-    public string ClassName { get; private set; }
     public string AvailabilityClassName { get; set; }
     public ImageSource LargeImage { get; set; }
   }
