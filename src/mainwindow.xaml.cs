@@ -28,11 +28,15 @@ namespace net.zaltatec.revit.autonumber
 
     /// <summary>
     /// Settings are copied into AutoNumber before the duplicate check, because the check builds its
-    /// marks from them.
+    /// marks from them. A Start or Interval that is not a whole number stops here, and the window
+    /// stays open.
     /// </summary>
     private void button1_Click(object sender, RoutedEventArgs e) {
       Model model = DataContext as Model;
-      model.InitialiseSettings();
+      if (!model.InitialiseSettings()) {
+        TaskDialog.Show("Revit", "Start and Interval must be whole numbers.");
+        return;
+      }
 
       int devisor = 0;
 

@@ -77,10 +77,13 @@ namespace net.zaltatec.revit.autonumber
       return this.autonumber.Renumber();
     }
 
-    public void InitialiseSettings()
+    public bool InitialiseSettings()
     {
-      // Start and Interval must parse as Int32.
-      this.autonumber.InitialiseSettings(this.Category, int.Parse(this.Start), this.Prefix, this.Postfix, int.Parse(this.Interval), this.ClearExisting);
+      // Start and Interval must parse as Int32; otherwise nothing is set and false is returned.
+      int start, interval;
+      if (!int.TryParse(this.Start, out start) || !int.TryParse(this.Interval, out interval)) return false;
+      this.autonumber.InitialiseSettings(this.Category, start, this.Prefix, this.Postfix, interval, this.ClearExisting);
+      return true;
     }
 
     #region Properties

@@ -48,12 +48,12 @@ namespace net.zaltatec.revit.autonumber.tests
     }
 
     /// <summary>
-    /// What a click on Number does; -1 where the duplicate check stops it.
+    /// What a click on Number does; -1 where Start or Interval is not a whole number or the
+    /// duplicate check stops it.
     /// </summary>
     private static int Number(Model model)
     {
-      model.InitialiseSettings();
-      return model.HasNoDuplicateMark() ? model.AutoNumber() : -1;
+      return model.InitialiseSettings() && model.HasNoDuplicateMark() ? model.AutoNumber() : -1;
     }
 
     private static string ConsoleOf(Action action)
@@ -70,6 +70,10 @@ namespace net.zaltatec.revit.autonumber.tests
     {
       Element first = Wall(""), door = Door("X"), second = Wall("old"), third = Wall("");
       Model model = Open(first, door, second, third);
+      Settings(model, "Walls", "", "2", "D-");
+      Assert.Equal(-1, Number(model));
+      Settings(model, "Walls", "5", "99999999999", "D-");
+      Assert.Equal(-1, Number(model));
       Settings(model, "Walls", "5", "2", "D-");
 
       Assert.Equal(3, Number(model));
