@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq;
 
 namespace net.zaltatec.revit.autonumber
 {

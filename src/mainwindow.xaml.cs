@@ -5,7 +5,6 @@ using System.Windows.Controls;
 
 
 using System.Windows.Input;
-using System.Windows.Controls;
 
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
