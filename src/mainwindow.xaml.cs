@@ -37,18 +37,18 @@ namespace net.zaltatec.revit.autonumber
         return;
       }
 
-      int devisor = 0;
+      int updated = 0;
 
       // Numbering runs only when none of the marks it would write already exists. Otherwise the
       // first clashing element is brought into view and nothing is changed.
       if (model.HasNoDuplicateMark()) {
-        devisor = model.AutoNumber();
+        updated = model.AutoNumber();
 
         this.Close();
 
-        TaskDialog.Show("Revit", devisor + " elements updated.");
+        TaskDialog.Show("Revit", updated + " elements updated.");
       } else {
-        TaskDialog.Show("Revit", "Duplicate mark detected!\n" + devisor + " elements updated.");
+        TaskDialog.Show("Revit", "Duplicate mark detected!\n" + updated + " elements updated.");
       }
     }
 
