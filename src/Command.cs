@@ -16,7 +16,6 @@ namespace net.zaltatec.revit.autonumber
     /// </summary>
     public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
     {
-      Document document = commandData.Application.ActiveUIDocument.Document;
       UIDocument uidoc = commandData.Application.ActiveUIDocument;
       // The selection is read once here, and the window works on this set throughout.
       ElementSet selectedElements = uidoc.Selection.Elements;
@@ -26,8 +25,7 @@ namespace net.zaltatec.revit.autonumber
 
       if (model.Categories.Count ==  0)
       {
-        String warning = String.Format("Please select an element with a Mark parameter.");
-        TaskDialog.Show("Revit Auto Number", warning);
+        TaskDialog.Show("Revit Auto Number", "Please select an element with a Mark parameter.");
       }
       else
       {

@@ -135,8 +135,7 @@ namespace net.zaltatec.revit.autonumber
         {
           // Null hashes to 0, in line with how Equals treats null.
           if (Object.ReferenceEquals(category, null)) return 0;
-          int hCategory = category.Name.GetHashCode();
-          return hCategory;
+          return category.Name.GetHashCode();
         }
     }
 

@@ -167,9 +167,7 @@ namespace net.zaltatec.revit.autonumber.about
       object[] attributes = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(T), false);
       if (attributes.Length > 0)
       {
-        T attr = (T)attributes[0];
-
-        PropertyInfo info = attr.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+        PropertyInfo info = attributes[0].GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
         if (info != null)
         {
           result = info.GetValue(attributes[0], null) as string;
